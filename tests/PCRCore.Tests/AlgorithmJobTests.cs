@@ -51,21 +51,21 @@ namespace PCRCore.Tests
         [Fact]
         public void Job01_ReadsTxtWithEachChannelsNoiseFloor()
         {
-            // 50帧：噪声底为第400000到2399999个样本之和除以2000000，之前的样本不计
+            // 50帧：噪声底为第400000到2399999个样本（从0数起）之和除以2000000，之前的样本不计
             double[] fam = new double[50 * RawTxt.FrameSamples];
             double[] vic = new double[fam.Length];
             for (int i = 0; i < fam.Length; i++)
             {
-                fam[i] = i < 399999 ? 5000 : 1000;
-                vic[i] = i < 399999 ? 5000 : 500;
+                fam[i] = i < 400000 ? 5000 : 1000;
+                vic[i] = i < 400000 ? 5000 : 500;
             }
             string path = RawTxt.Write("noise.txt", fam, vic);
 
             AlgorithmInterface algorithm = new AlgorithmInterface();
             algorithm.SetInitParam(4000000, 0, 0);
             Assert.True(algorithm.GetFamAndVicDataFromTxt(path));
-            Assert.Equal(4.80, algorithm.famGroundNoise, 2);
-            Assert.Equal(2.40, algorithm.vicGroundNoise, 2);
+            Assert.Equal(9600 * 1000 / 2000000.0, algorithm.famGroundNoise, 9);
+            Assert.Equal(9600 * 500 / 2000000.0, algorithm.vicGroundNoise, 9);
             Assert.Equal(algorithm.famGroundNoise, algorithm.gOutputData.FamNoise);
             File.Delete(path);
         }

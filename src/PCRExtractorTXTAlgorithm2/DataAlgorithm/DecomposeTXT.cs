@@ -135,7 +135,7 @@ namespace PCRCore.DataAlgorithm
                             if (vicNoisePoins < 6 * cyclesPerCount)
                             {
                                 vicNoisePoins++;
-                                if (vicNoisePoins >= cyclesPerCount)
+                                if (vicNoisePoins > cyclesPerCount)
                                     vicNoiseSum += Convert.ToUInt16(fluData);
                             }
                         }
@@ -145,7 +145,7 @@ namespace PCRCore.DataAlgorithm
                             if (famNoisePoins < 6 * cyclesPerCount)
                             {
                                 famNoisePoins++;
-                                if (famNoisePoins >= cyclesPerCount)
+                                if (famNoisePoins > cyclesPerCount)
                                     famNoiseSum += Convert.ToUInt16(fluData);
                             }
                         }
