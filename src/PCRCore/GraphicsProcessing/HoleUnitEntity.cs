@@ -11,7 +11,6 @@ namespace PCRCore.GraphicsProcessing
     public class HoleUnitEntity : IDisposable
     {
         #region Private Value Members Definition
-        private int lengths;
         private List<double> originalData;
         private List<int> sequenceData;
         private Dictionary<int, PointXY> scatterData;
@@ -30,8 +29,7 @@ namespace PCRCore.GraphicsProcessing
         #region Construct Fuction
         public HoleUnitEntity(int varLengths)
         {
-            lengths = varLengths;
-            originalData = new List<double>();
+            originalData = new List<double>(varLengths);
             scatterData = new Dictionary<int, PointXY>();
         }
         #endregion
@@ -42,7 +40,6 @@ namespace PCRCore.GraphicsProcessing
         /// </summary>
         public void RefreshOriginalData(int varLengths, List<double> data)
         {
-            lengths = varLengths;
             originalData = data.Take(varLengths).ToList();
             sequenceData = null;
         }

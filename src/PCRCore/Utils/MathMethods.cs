@@ -10,10 +10,6 @@ namespace PCRCore.Utils
     /// </summary>
     public static class MathMethods
     {
-        #region Private Value Members Definition
-        private static readonly Random random = new Random();
-        #endregion
-
         #region Public Methods
         /// <summary>
         /// 将列表中的数值随机排序，数值本身不变
@@ -23,7 +19,7 @@ namespace PCRCore.Utils
         {
             for (int i = data.Count - 1; i > 0; i--)
             {
-                int j = random.Next(i + 1);
+                int j = Random.Shared.Next(i + 1);
                 double temp = data[i];
                 data[i] = data[j];
                 data[j] = temp;
