@@ -95,6 +95,10 @@ namespace PCRCore.Tests
             Assert.DoesNotContain(algorithm.gPeakTimesList, t => t >= 5);
             // 脉宽约为两个sigma（80个样本），单位为样本数 / (fs / 100000)
             Assert.InRange(algorithm.gOutputData.ThePWMode, 900, 1100);
+
+            // 众数界限内没有脉宽，或液滴晚于统计结束时刻：筛选失败而不抛出异常
+            Assert.False(algorithm.GetDataAfterFiltrateAndElimination(1, 0, 6, 1, 2, 12, 0.9));
+            Assert.False(algorithm.GetDataAfterFiltrateAndElimination(1, 0, 1, 0, 5000, 12, 0.9));
             File.Delete(path);
         }
 
@@ -115,6 +119,20 @@ namespace PCRCore.Tests
             string[] rows = File.ReadAllLines(csv);
             Assert.Equal(34, rows.Length);
             Assert.Equal(6, rows[1].Split(',').Length);
+
+            // 两种SetParam的交点电平相同，得到同样的0.4、0.8波宽
+            DecomposeTXT decompose = new DecomposeTXT();
+            decompose.GetFamAndVicDataFromTxt(WellTxt);
+            using (WaveFeatureExtraction byInput = new WaveFeatureExtraction())
+            using (WaveFeatureExtraction byValues = new WaveFeatureExtraction())
+            {
+                byInput.SetParam(1400, input);
+                byValues.SetParam(1400, input.gfsHZ, input.gTransfinitePoints, input.ThresholdIncrement);
+                Assert.True(byInput.GetCharacteristicValue2(decompose.famDataList, decompose.vicDataList, decompose.DataLength));
+                Assert.True(byValues.GetCharacteristicValue2(decompose.famDataList, decompose.vicDataList, decompose.DataLength));
+                Assert.Equal(byInput.characteristicValueParam.GetBoundWidth04(), byValues.characteristicValueParam.GetBoundWidth04());
+                Assert.Equal(byInput.characteristicValueParam.GetBoundWidth08(), byValues.characteristicValueParam.GetBoundWidth08());
+            }
         }
 
         [Fact]

@@ -104,6 +104,15 @@ namespace PCRCore.Tests
                 Assert.Equal(0.25, screen.ThePWUpIncrement, 6);
                 Assert.Equal(2, screen.TheDownEliminateNum);
                 Assert.Equal(1, screen.TheUpEliminateNum);
+                Assert.Equal(10, screen.desCharcDataPWAve, 9);
+            }
+
+            // 从第2秒起按半秒统计：最后一个非空区间（5.5秒起）之前的液滴保留
+            List<double> later = times.Select(t => t + 2).ToList();
+            using (StatisticsAndElimination screen = new StatisticsAndElimination(Characteristics(later, widths, null, null), 0.5, 2, 10))
+            {
+                screen.GetDataScreeningIndexForContinuityOfTime();
+                Assert.Equal(later.Count(t => t < 5.5), screen.desCharcDataLenth);
             }
 
             // 众数界限[11, 12]内没有脉宽（其他脉宽在界限之下和之上）
@@ -140,6 +149,21 @@ namespace PCRCore.Tests
                 Assert.Equal(new List<double> { 0, 1, 3, 6, 7, 9, 10, 11, 12, 13 }, screen.GetPeakTimePlotDataAfterExcludeByBoundWidth());
                 Assert.Equal(0.1, screen.TheBw08Std);
             }
+
+            // 拷贝的参数保留修改过的界限
+            using (StatisticsAndElimination2 screen = new StatisticsAndElimination2(Characteristics(times, null, bw04, bw08), new InputDataObject(input)))
+            {
+                screen.GetPeakTimePlotDataAfterExcludeByBoundWidth();
+                Assert.Equal(0.1, screen.TheBw08Std);
+            }
+
+            // 0.4波宽都不在众数界限内：筛选失败，不留下0.8的标准差
+            List<double> wide = bw08.Select(w => 50.0).ToList();
+            using (StatisticsAndElimination2 screen = new StatisticsAndElimination2(Characteristics(times, null, wide, bw08), input))
+            {
+                Assert.Null(screen.GetPeakTimePlotDataAfterExcludeByBoundWidth());
+                Assert.Equal(0, screen.TheBw04Std);
+            }
         }
 
         [Fact]
@@ -173,7 +197,9 @@ namespace PCRCore.Tests
         public void QuadrantDivide_CountsValuesOnAThresholdAsPositive_AndFailsWithoutData()
         {
             QuadrantDivide divide = new QuadrantDivide();
+            divide.DivideFourQuadrantsData(10, 10, new List<double> { 10 }, new List<double> { 10 });
 
+            // 再次划分时重新计数
             Assert.True(divide.DivideFourQuadrantsData(10, 10, new List<double> { 10, 10, 9, 9 }, new List<double> { 10, 9, 9, 10 }));
 
             Assert.Equal(new List<int> { 0, 1, 2, 3 }, divide.quadrantList);

@@ -46,9 +46,20 @@ namespace PCRCore.Tests
             Assert.True(Histogram.GetHistogram(values, 0.5, 0, 4, ref bins));
             Assert.Equal(new[] { 1, 0, 1, 1, 0, 0, 1, 0, 0 }, bins.Select(h => h.intervalCounts));
 
+            // 区间从最小值起算
+            List<double> fromOne = new List<double> { 1.2, 1.7, 3.0 };
+            Assert.True(Histogram.GetHistogram(fromOne, 0.5, 1, 3, ref bins));
+            Assert.Equal(new[] { 1, 1, 0, 0, 1 }, bins.Select(h => h.intervalCounts));
+            Assert.Equal(new[] { 1, 1.5, 2, 2.5, 3 }, bins.Select(h => h.startTimes));
+            Assert.Equal(3.5, bins[4].endTimes);
+            Assert.True(Histogram.GetHistogram(fromOne, 1, 1, 3));
+            Assert.Equal(new[] { 2, 0, 1 }, Histogram.GetHistogramData().Select(h => h.intervalCounts));
+
             List<int> counts = new List<int>();
             Assert.True(Histogram.GetHistogram(values, 2, 0, 4, ref counts));
             Assert.Equal(new List<int> { 3, 1, 0 }, counts);
+            Assert.True(Histogram.GetHistogram(fromOne, 2, 1, 3, ref counts));
+            Assert.Equal(new List<int> { 2, 1 }, counts);
         }
 
         [Fact]

@@ -227,6 +227,19 @@ namespace PCRCore.DataAlgorithm.Param
             lx = inputData.lx;
             ly = inputData.ly;
             dropLimitNums = inputData.dropLimitNums;
+
+            boundWidthRate04 = inputData.boundWidthRate04;
+            boundWidthRate08 = inputData.boundWidthRate08;
+            bw08EliMin = inputData.bw08EliMin;
+            bw08EliMax = inputData.bw08EliMax;
+            bw08CVDownL = inputData.bw08CVDownL;
+            bw08CVUpL = inputData.bw08CVUpL;
+            bw08CVMin = inputData.bw08CVMin;
+            bw08CVMax = inputData.bw08CVMax;
+            bw04CVDownL = inputData.bw04CVDownL;
+            bw04CVUpL = inputData.bw04CVUpL;
+            bw04CVMin = inputData.bw04CVMin;
+            bw04CVMax = inputData.bw04CVMax;
         }
 
     }

@@ -37,14 +37,14 @@ namespace PCRCore.GraphicsProcessing
 
             for (int px = 0; px <= nlen;px++)
             {
-                histogramData[px].startTimes = px;
-                histogramData[px].endTimes = px + interval;
+                histogramData[px].startTimes = minL + px * interval;
+                histogramData[px].endTimes = minL + (px + 1) * interval;
                 histogramData[px].intervalCounts = 0;
             }
             // 浪费时间
             for (int i = 0; i < srcData.Count;i++)
             {
-                int px = (int)Math.Floor(srcData[i] / interval);
+                int px = (int)Math.Floor((srcData[i] - minL) / interval);
                 histogramData[px].intervalCounts++;
             }
 
@@ -68,8 +68,8 @@ namespace PCRCore.GraphicsProcessing
 
                 for (int px = 0; px <= nlen; px++)
                 {
-                    histogramData[px].startTimes = px;
-                    histogramData[px].endTimes = px + interval;
+                    histogramData[px].startTimes = minL + px * interval;
+                    histogramData[px].endTimes = minL + (px + 1) * interval;
                     histogramData[px].intervalCounts = 0;
                 }
                 // 浪费时间
@@ -77,7 +77,7 @@ namespace PCRCore.GraphicsProcessing
                 {
                     try
                     {
-                        int px = (int)Math.Floor(srcData[i] / interval);
+                        int px = (int)Math.Floor((srcData[i] - minL) / interval);
                         histogramData[px].intervalCounts++;
                     }
                     catch (Exception ex)
@@ -120,7 +120,7 @@ namespace PCRCore.GraphicsProcessing
                 {
                     try
                     {
-                        int px = (int)Math.Floor(srcData[i] / interval);
+                        int px = (int)Math.Floor((srcData[i] - minL) / interval);
                         frg[px]++;
                     }
                     catch (Exception ex)

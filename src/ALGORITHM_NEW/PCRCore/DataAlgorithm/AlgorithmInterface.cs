@@ -141,7 +141,7 @@ namespace PCRCore.DataAlgorithm
                 statisticsAndElimination.SurplusRatio = SurplusRatio;
                 statisticsAndElimination.GetDataScreeningIndexForContinuityOfTime();
                 outputData.AfterTimeEliminateDropNum = statisticsAndElimination.desCharcDataLenth;
-                gPeakTimesList = new List<double>(statisticsAndElimination.GetPeakTimePlotDataAfterExcludeByPluseWidth());
+                gPeakTimesList = new List<double>(statisticsAndElimination.GetPeakTimePlotDataAfterExcludeByPluseWidth() ?? new List<double>());
                 outputData.AfterPWEliminateDropNum = gPeakTimesList.Count;
                 outputData.ThePWMode = statisticsAndElimination.PwMode;
                 outputData.ThePWDownIncrement = statisticsAndElimination.ThePWDownIncrement;
@@ -163,7 +163,7 @@ namespace PCRCore.DataAlgorithm
             bool m_return = false;
             using (Param.StatisticsAndElimination2 statisticsAndElimination = new Param.StatisticsAndElimination2(gCharacteristicValueParam,inputData))
             {
-                gPeakTimesList = new List<double>(statisticsAndElimination.GetPeakTimePlotDataAfterExcludeByBoundWidth());
+                gPeakTimesList = new List<double>(statisticsAndElimination.GetPeakTimePlotDataAfterExcludeByBoundWidth() ?? new List<double>());
                 outputData.AfterPWEliminateDropNum = gPeakTimesList.Count;
                 outputData.ThePWDownIncrement = statisticsAndElimination.TheBw04Mode - statisticsAndElimination.TheBw04Std * inputData.Bw04CVDownL;
                 outputData.ThePWUpIncrement = statisticsAndElimination.TheBw04Mode + statisticsAndElimination.TheBw04Std * inputData.Bw04CVUpL;

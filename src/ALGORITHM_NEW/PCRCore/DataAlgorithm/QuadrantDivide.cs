@@ -35,6 +35,7 @@ namespace PCRCore.DataAlgorithm
         public bool DivideFourQuadrantsData(double famThreshold,double vicThreshold,List<double> famVaule,List<double> vicVaule)
         {
             quadrantList = new List<int>();
+            quadrandCounts = new QuadrandCount();
             int count = Math.Min(famVaule.Count, vicVaule.Count);
             if (count <= 0)
                 return false;

@@ -28,8 +28,8 @@ namespace PCRCore.DataAlgorithm
             thresholdValue = 5000.0;
             fsHZ = 400000.0;
             transfinitePoints = 400;
-            boundWidthRate04 = 0.4;
-            boundWidthRate08 = 0.8;
+            boundWidthRate04 = 1 - 0.4;
+            boundWidthRate08 = 1 - 0.8;
             noise = 0.0;
         }
         ~WaveFeatureExtraction()
@@ -44,8 +44,8 @@ namespace PCRCore.DataAlgorithm
             thresholdValue = threshold;
             fsHZ = fs;
             transfinitePoints = gTransfinitePoints;
-            boundWidthRate04 = 0.4;
-            boundWidthRate08 = 0.8;
+            boundWidthRate04 = 1 - 0.4;
+            boundWidthRate08 = 1 - 0.8;
             noise = threshold - thresholdIncrement;
         }
         public void SetParam(double threshold, Param.InputDataObject inputData)

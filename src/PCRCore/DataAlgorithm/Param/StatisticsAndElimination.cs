@@ -38,7 +38,7 @@ namespace PCRCore.DataAlgorithm.Param
         {
             get
             {
-                return srcCharcData.pwAve;
+                return desCharcData.pwAve;
             }
         }
 
@@ -212,7 +212,7 @@ namespace PCRCore.DataAlgorithm.Param
         {
             WaveformFiltrate waveformData = new WaveformFiltrate();
             bool start = false;
-            for (int i = (int)minLStatis; i < (int)maxLStatis - 2; i++)
+            for (int i = 0; i < (int)((maxLStatis - minLStatis) / intervalStatis) - 2; i++)
             {
                 if (!start && histogramDataPT[i].intervalCounts != 0
                     && histogramDataPT[i + 1].intervalCounts != 0
@@ -360,7 +360,8 @@ namespace PCRCore.DataAlgorithm.Param
         public bool GetDataScreeningIndexForContinuityOfTime()
         {
             //统计时间数据
-            StatisticsFormTimesAndFiltrate();
+            if (!StatisticsFormTimesAndFiltrate())
+                return false;
 
             //获取有效时间界限
             GetValidTimeQuantum();

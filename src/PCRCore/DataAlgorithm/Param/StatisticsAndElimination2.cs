@@ -157,7 +157,7 @@ namespace PCRCore.DataAlgorithm.Param
 
             srcCharcData = desCharcData;
 
-            return false;
+            return true;
         }
 
         private bool time_position_dete(List<double> scrData, double modeValue, double stdValue,double down_std, double up_std)
@@ -193,18 +193,20 @@ namespace PCRCore.DataAlgorithm.Param
                 return null;
 
             //保留08界限内峰谱波形，更新特征值文件
-            EliminateWithBoundWidth04Or08(srcCharcData.GetBoundWidth08(), 
+            if (!EliminateWithBoundWidth04Or08(srcCharcData.GetBoundWidth08(), 
                 inputDataObject.Bw08EliMin, inputDataObject.Bw08EliMax,
                 inputDataObject.Bw08CVMin, inputDataObject.Bw08CVMax,
-                inputDataObject.Bw08CVDownL, inputDataObject.Bw08CVUpL);
+                inputDataObject.Bw08CVDownL, inputDataObject.Bw08CVUpL))
+                return null;
             theBw08Mode = BWmodeValue;
             theBw08Std = BWstdValue;
 
             //保留0.4界限内峰谱波形，更新特征值文件
-            EliminateWithBoundWidth04Or08(srcCharcData.GetBoundWidth04(),
+            if (!EliminateWithBoundWidth04Or08(srcCharcData.GetBoundWidth04(),
                 inputDataObject.Bw08EliMin, inputDataObject.Bw08EliMax,
                 inputDataObject.Bw04CVMin, inputDataObject.Bw04CVMax,
-                inputDataObject.Bw04CVDownL, inputDataObject.Bw04CVUpL);
+                inputDataObject.Bw04CVDownL, inputDataObject.Bw04CVUpL))
+                return null;
             theBw04Mode = BWmodeValue;
             theBw04Std = BWstdValue;
 
