@@ -83,13 +83,7 @@ namespace PCRCore.DataAlgorithm
         /// <returns></returns>
         public bool GetFamAndVicValueAfterCompensation(List<double> peakTimes, ref List<double> fd, ref List<double> vf)
         {
-            bool bRet = false;
-            if (GetFamAndVicFluorescenceValueData(peakTimes, ref fd, ref vf))
-            {
-                bRet = true;
-            }
-
-            return bRet;
+            return GetFamAndVicFluorescenceValueData(peakTimes, ref fd, ref vf);
         }
 
         public double GetFamNoiseValue()
@@ -356,7 +350,7 @@ namespace PCRCore.DataAlgorithm
 9.58260065529547e-06,
 0.0
 };
-        private double[] states = new double[66];
+        private double[] states = new double[FIR_N + 1];
         private bool disposedValue = false;//// 要检测冗余调用
         public static FIR_Filter FF = new FIR_Filter();
         public FIR_Filter()
@@ -456,7 +450,7 @@ namespace PCRCore.DataAlgorithm
         public bool ThreadToCalcFIR(List<uint> dataSerial, ref List<double> FIRResult)
         {
             int length = dataSerial.Count;
-            int readLenthSteps = (int)Math.Round((double)(length / 4.0));
+            int readLenthSteps = (int)Math.Round(length / 4.0);
 
             try
             {
@@ -592,7 +586,6 @@ namespace PCRCore.DataAlgorithm
             //巴特滤波计算
             int Lfilter = filterParameters.Count;
 
-            double filterData = 0;
             double filterResult = 0;
             if (index < Lfilter)
             {
@@ -608,9 +601,7 @@ namespace PCRCore.DataAlgorithm
                     filterResult += filterParameters[fi] * dataSerial[index - fi];
                 }
             }
-            filterData = filterResult;
-
-            return filterData;
+            return filterResult;
         }
 
 
@@ -624,7 +615,7 @@ namespace PCRCore.DataAlgorithm
         /// <returns></returns>
         public bool ThreadToCalcFIR(List<ushort> dataSerial1, List<ushort> dataSerial2, int dataLength, ref List<double> FIRResult)
         {
-            int readLenthSteps = (int)Math.Round((double)(dataLength / 4.0));
+            int readLenthSteps = (int)Math.Round(dataLength / 4.0);
             try
             {
                 //获取滤波系数

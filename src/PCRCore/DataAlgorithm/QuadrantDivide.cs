@@ -1,3 +1,4 @@
+using PCRCore.GraphicsProcessing;
 using PCRCore.Utils;
 using System;
 using System.Collections.Generic;
@@ -43,22 +44,22 @@ namespace PCRCore.DataAlgorithm
             {
                 if (famVaule[i] >= famThreshold && vicVaule[i] >= vicThreshold)
                 {
-                    quadrantList.Add(0);
+                    quadrantList.Add((int)QuadrantNumsEnum.PosPos);
                     quadrandCounts.PPnum++;
                 }
                 else if (famVaule[i] >= famThreshold && vicVaule[i] < vicThreshold)
                 {
-                    quadrantList.Add(1);
+                    quadrantList.Add((int)QuadrantNumsEnum.PosNeg);
                     quadrandCounts.PNnum++;
                 }
                 else if (famVaule[i] < famThreshold && vicVaule[i] < vicThreshold)
                 {
-                    quadrantList.Add(2);
+                    quadrantList.Add((int)QuadrantNumsEnum.NegNeg);
                     quadrandCounts.NNnum++;
                 }
                 else
                 {
-                    quadrantList.Add(3);
+                    quadrantList.Add((int)QuadrantNumsEnum.NegPos);
                     quadrandCounts.NPnum++;
                 }
 

@@ -28,9 +28,6 @@ namespace PCRCore.DataAlgorithm
         public static int LOFAlgorithm(ref List<double> v, ref List<double> f, double lx, double ly, int n)//lx是x方向距离，ly是y方向间距，n是n个点
         {
             int numDel = 0;
-            double L1 = lx;
-            double L2 = ly;
-            int N1 = n;
             try
             {
                 List<PointXYSN> point = new List<PointXYSN>();
@@ -44,16 +41,16 @@ namespace PCRCore.DataAlgorithm
                 for (int i = 0; i < len; i++)
                 {
                     N = 0;
-                    for (int j = i; j < len; j++) //v右侧 处理，计算点v[i],f[i]到右边的点的距离L1和L2,如果都小于L1和L2，那么N加1
+                    for (int j = i; j < len; j++) //v右侧 处理，计算点v[i],f[i]到右边的点的距离lx和ly,如果都小于lx和ly，那么N加1
                     {
-                        if (Math.Abs(point[i].V - point[j].V) > L1 / 2)    //点左右两个，正好相距L1，上下两个正好相距L2，一旦超出立刻跳出
+                        if (Math.Abs(point[i].V - point[j].V) > lx / 2)    //点左右两个，正好相距lx，上下两个正好相距ly，一旦超出立刻跳出
                         {
                             break;
                         }
-                        if (Math.Abs(point[i].F - point[j].F) <= L2 / 2)
+                        if (Math.Abs(point[i].F - point[j].F) <= ly / 2)
                         {
                             N++;
-                            if (N >= N1)
+                            if (N >= n)
                             {
                                 point[i].N = 1;
                                 break;
@@ -66,14 +63,14 @@ namespace PCRCore.DataAlgorithm
                     }
                     for (int j = i - 1; j >= 0; j--) //v左侧 处理， 
                     {
-                        if (Math.Abs(point[i].V - point[j].V) > L1 / 2)   //points是按v排序的 如果整个range都不满足，那么直接跳出循环，可以很好的优化时间   
+                        if (Math.Abs(point[i].V - point[j].V) > lx / 2)   //points是按v排序的 如果整个range都不满足，那么直接跳出循环，可以很好的优化时间   
                         {
                             break;
                         }
-                        if (Math.Abs(point[i].F - point[j].F) <= L2 / 2)
+                        if (Math.Abs(point[i].F - point[j].F) <= ly / 2)
                         {
                             N++;
-                            if (N >= N1)
+                            if (N >= n)
                             {
                                 point[i].N = 1;
                                 break;
@@ -84,7 +81,6 @@ namespace PCRCore.DataAlgorithm
                 MathMethods.Sortrows(ref point, 3);
                 v.Clear();
                 f.Clear();
-                int numRemain = 0;
                 for (int i = 0; i < point.Count; i++)
                 {
                     if (point[i].N == 1)//1表示保留

@@ -62,9 +62,7 @@ namespace PCRCore.DataAlgorithm
                             ++L3;
                     }
 
-                    int L = L1;
-                    int L_ = L2 + L3;
-                    double F_1 = L == 0 ? 0.0 : F1 / L;
+                    double F_1 = L1 == 0 ? 0.0 : F1 / L1;
                     double F_2 = L2 == 0 ? 0.0 : F2 / L2;
                     double tempVaule = (F_1 + F_2) / 2;
                     if (Math.Abs((tempVaule - solveValue) / tempVaule) <= 0.0001)

@@ -416,15 +416,12 @@ namespace PCRCore.DataAlgorithm
             int N = Nmin/2;
             int Stage = 0;
             int y1 = 0;
-            int y2 = 0;
             int t1 = 0;
             int t2 = 0;
             int tempLeftCross = 0;
             int tempRightCross = 0;
             int tempMin = 0;            //门限终止状态计数器
             double y3 = 0;
-            int tempPeak = 0;
-            List<int> outputarrYs = new List<int>();
             Param.CharaValuePS characteristicValuePS = new Param.CharaValuePS();
             bool isT1LessY1 = false;
             int forwardIndex = 0;

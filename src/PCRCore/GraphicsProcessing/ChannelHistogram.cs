@@ -51,10 +51,7 @@ namespace PCRCore.GraphicsProcessing
                     }
                     else
                     {
-                        int ipx = 0;
-                        histogramVec.TryGetValue(px, out ipx);
-                        ipx += 1;
-                        histogramVec[px] = ipx;
+                        histogramVec[px]++;
                     }
                 }
 

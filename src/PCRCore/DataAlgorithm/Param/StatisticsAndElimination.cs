@@ -262,9 +262,7 @@ namespace PCRCore.DataAlgorithm.Param
         /// <returns></returns>
         private bool GetPluseWidthEliminateBound(List<double> srcPWData, ref WaveformFiltrate boundPW)
         {
-            double intervel = 0.25;
-            double stepMaxNum = pwStepNum;
-            double surplusRat = surplusRatio;
+            double interval = 0.25;
             List<HistogramData> histDataPW = new List<HistogramData>();
             try
             {
@@ -276,17 +274,17 @@ namespace PCRCore.DataAlgorithm.Param
                     double increasedNum = modeTemp;
                     double  decreasedNum = modeTemp;
 
-                    if (!Histogram.GetHistogram(srcPWData, intervel, 0, srcPWData.Max(), ref histDataPW))
+                    if (!Histogram.GetHistogram(srcPWData, interval, 0, srcPWData.Max(), ref histDataPW))
                         return false;
 
-                    double srcCountd = srcPWData.Count * surplusRat;
-                    for (int i = 0; i < stepMaxNum; i++)
+                    double srcCountd = srcPWData.Count * surplusRatio;
+                    for (int i = 0; i < pwStepNum; i++)
                     {
-                        increasedNum = Math.Round(increasedNum + intervel, 2);
-                        decreasedNum = Math.Round(decreasedNum - intervel, 2);
+                        increasedNum = Math.Round(increasedNum + interval, 2);
+                        decreasedNum = Math.Round(decreasedNum - interval, 2);
 
-                        int indexMin = (int)(decreasedNum / intervel);
-                        int indexMax = (int)(increasedNum / intervel);
+                        int indexMin = (int)(decreasedNum / interval);
+                        int indexMax = (int)(increasedNum / interval);
 
                         double sumNum;
                         MathMethods.GetSumFormListByIndex(histDataPW, indexMin, indexMax, out sumNum);
