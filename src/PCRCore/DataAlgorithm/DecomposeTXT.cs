@@ -65,7 +65,7 @@ namespace PCRCore.DataAlgorithm
         /// <returns></returns>
         public bool GetFamAndVicDataFromTxt(string filePath)
         {
-            return SpiltDataFromTxt(filePath);
+            return SplitDataFromTxt(filePath);
         }
         /// <summary>
         /// 初始化采样频率和串扰补偿参数
@@ -101,7 +101,7 @@ namespace PCRCore.DataAlgorithm
         /// </summary>
         /// <param name="filePath"></param>
         /// <returns></returns>
-        private bool SpiltDataFromTxt(string filePath)
+        private bool SplitDataFromTxt(string filePath)
         {
             famDataList = new List<ushort>();
             vicDataList = new List<ushort>();
@@ -111,8 +111,8 @@ namespace PCRCore.DataAlgorithm
             ulong mRowsIndex = 0;
             double famNoiseSum = 0;
             double vicNoiseSum = 0;
-            ulong famNoisePoins = 0;
-            ulong vicNoisePoins = 0;
+            ulong famNoisePoints = 0;
+            ulong vicNoisePoints = 0;
             ulong cyclesPerCount = 400000;
             try
             {
@@ -126,20 +126,20 @@ namespace PCRCore.DataAlgorithm
                         if (fixedIndex >= 4 && fixedIndex <= 1027)
                         {
                             vicDataList.Add(Convert.ToUInt16(fluData));
-                            if (vicNoisePoins < 6 * cyclesPerCount)
+                            if (vicNoisePoints < 6 * cyclesPerCount)
                             {
-                                vicNoisePoins++;
-                                if (vicNoisePoins > cyclesPerCount)
+                                vicNoisePoints++;
+                                if (vicNoisePoints > cyclesPerCount)
                                     vicNoiseSum += Convert.ToUInt16(fluData);
                             }
                         }
                         else if (fixedIndex >= 1028 && fixedIndex <= 2051)
                         {
                             famDataList.Add(Convert.ToUInt16(fluData));
-                            if (famNoisePoins < 6 * cyclesPerCount)
+                            if (famNoisePoints < 6 * cyclesPerCount)
                             {
-                                famNoisePoins++;
-                                if (famNoisePoins > cyclesPerCount)
+                                famNoisePoints++;
+                                if (famNoisePoints > cyclesPerCount)
                                     famNoiseSum += Convert.ToUInt16(fluData);
                             }
                         }
@@ -167,7 +167,7 @@ namespace PCRCore.DataAlgorithm
         }
 
 
-        private bool SpiltDataFromTxt2(string filePath)
+        private bool SplitDataFromTxt2(string filePath)
         {
             return true;
         }
@@ -227,13 +227,13 @@ namespace PCRCore.DataAlgorithm
         /// <summary>
         /// 用于列表流的释放
         /// </summary>
-        /// <param name="lsitClass"></param>
+        /// <param name="listClass"></param>
         /// <typeparam name="T"></typeparam>
-        private void ClearList<T>(ref List<T> lsitClass)
+        private void ClearList<T>(ref List<T> listClass)
         {
-            if(lsitClass!=null)
-                lsitClass.Clear();
-            lsitClass = null;
+            if(listClass!=null)
+                listClass.Clear();
+            listClass = null;
         }
 
 
@@ -450,17 +450,17 @@ namespace PCRCore.DataAlgorithm
         public bool ThreadToCalcFIR(List<uint> dataSerial, ref List<double> FIRResult)
         {
             int length = dataSerial.Count;
-            int readLenthSteps = (int)Math.Round(length / 4.0);
+            int readLengthSteps = (int)Math.Round(length / 4.0);
 
             try
             {
                 //获取滤波系数
                 GetFilterFIR();
                 //开始多线程滤波
-                var task1 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 0, readLenthSteps));
-                var task2 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, readLenthSteps, 2 * readLenthSteps));
-                var task3 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 2 * readLenthSteps, 3 * readLenthSteps));
-                var task4 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 3 * readLenthSteps, length));
+                var task1 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 0, readLengthSteps));
+                var task2 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, readLengthSteps, 2 * readLengthSteps));
+                var task3 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 2 * readLengthSteps, 3 * readLengthSteps));
+                var task4 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial, 3 * readLengthSteps, length));
 
                 System.Threading.Tasks.Task[] tasks = { task1, task2, task3, task4 };
                 System.Threading.Tasks.Task.WaitAll(tasks);
@@ -615,16 +615,16 @@ namespace PCRCore.DataAlgorithm
         /// <returns></returns>
         public bool ThreadToCalcFIR(List<ushort> dataSerial1, List<ushort> dataSerial2, int dataLength, ref List<double> FIRResult)
         {
-            int readLenthSteps = (int)Math.Round(dataLength / 4.0);
+            int readLengthSteps = (int)Math.Round(dataLength / 4.0);
             try
             {
                 //获取滤波系数
                 GetFilterFIR();
                 //开始多线程滤波
-                var task1 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 0, readLenthSteps));
-                var task2 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, readLenthSteps, 2 * readLenthSteps));
-                var task3 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 2 * readLenthSteps, 3 * readLenthSteps));
-                var task4 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 3 * readLenthSteps, dataLength));
+                var task1 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 0, readLengthSteps));
+                var task2 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, readLengthSteps, 2 * readLengthSteps));
+                var task3 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 2 * readLengthSteps, 3 * readLengthSteps));
+                var task4 = System.Threading.Tasks.Task.Run(() => CalcFIR(dataSerial1, dataSerial2, 3 * readLengthSteps, dataLength));
 
                 System.Threading.Tasks.Task[] tasks = { task1, task2, task3, task4 };
                 System.Threading.Tasks.Task.WaitAll(tasks);

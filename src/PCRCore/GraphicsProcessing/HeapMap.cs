@@ -54,7 +54,7 @@ namespace PCRCore.GraphicsProcessing
 
                 for (int i = 0; i < arryLen; i++)
                 {
-                    int denisity = 1; // 自己计算一次，不增加高度
+                    int density = 1; // 自己计算一次，不增加高度
                     iR = 30;
                     iQ = 30;
                     //向右 半径范围内
@@ -66,7 +66,7 @@ namespace PCRCore.GraphicsProcessing
                         }
                         if (Math.Abs(pXY[i].y - pXY[R].y) <= (iQ / 2))
                         {
-                            denisity = denisity + 1;
+                            density = density + 1;
                         }
                     }
 
@@ -79,11 +79,11 @@ namespace PCRCore.GraphicsProcessing
                         }
                         if (Math.Abs(pXY[i].y - pXY[R].y) <= (iQ / 2))
                         {
-                            denisity = denisity + 1;
+                            density = density + 1;
                         }
                     }
 
-                    tmp.Add((int)pXY[i].z, denisity);
+                    tmp.Add((int)pXY[i].z, density);
                 }
 
                 heapMapData = tmp.OrderBy(p => p.Key).ToDictionary(o => o.Key, o => o.Value);

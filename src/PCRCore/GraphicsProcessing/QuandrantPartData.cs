@@ -64,29 +64,27 @@ namespace PCRCore.GraphicsProcessing
             try
             {
 
-                PointXYZ item = new PointXYZ();
-
-                foreach (var arryLenI in scrData)
+                foreach (var scrHoleData in scrData)
                 {
-                    if (arryLenI.Value.x > thresholdX && arryLenI.Value.y > thresholdY)
+                    if (scrHoleData.Value.x > thresholdX && scrHoleData.Value.y > thresholdY)
                     {
-                        qPartData[0].Add(arryLenI.Key, arryLenI.Value);
-                        qNumber.Add(arryLenI.Key, 0);
+                        qPartData[0].Add(scrHoleData.Key, scrHoleData.Value);
+                        qNumber.Add(scrHoleData.Key, 0);
                     }
-                    else if (arryLenI.Value.x <= thresholdX && arryLenI.Value.y > thresholdY)
+                    else if (scrHoleData.Value.x <= thresholdX && scrHoleData.Value.y > thresholdY)
                     {
-                        qPartData[1].Add(arryLenI.Key, arryLenI.Value);
-                        qNumber.Add(arryLenI.Key, 1);
+                        qPartData[1].Add(scrHoleData.Key, scrHoleData.Value);
+                        qNumber.Add(scrHoleData.Key, 1);
                     }
-                    else if (arryLenI.Value.x > thresholdX && arryLenI.Value.y <= thresholdY)
+                    else if (scrHoleData.Value.x > thresholdX && scrHoleData.Value.y <= thresholdY)
                     {
-                        qPartData[3].Add(arryLenI.Key, arryLenI.Value);
-                        qNumber.Add(arryLenI.Key, 3);
+                        qPartData[3].Add(scrHoleData.Key, scrHoleData.Value);
+                        qNumber.Add(scrHoleData.Key, 3);
                     }
                     else
                     {
-                        qPartData[2].Add(arryLenI.Key, arryLenI.Value);
-                        qNumber.Add(arryLenI.Key, 2);
+                        qPartData[2].Add(scrHoleData.Key, scrHoleData.Value);
+                        qNumber.Add(scrHoleData.Key, 2);
                     }
                 }
             }

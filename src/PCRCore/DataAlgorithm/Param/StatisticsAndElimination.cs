@@ -233,7 +233,7 @@ namespace PCRCore.DataAlgorithm.Param
             return true;
         }
 
-        private bool GetReulstDataInValidTime()
+        private bool GetResultDataInValidTime()
         {
             List<double> ptpData = srcCharcData.GetPeakTimePlot();
             for (int i = 0; i < ptpData.Count(); i++)
@@ -321,7 +321,7 @@ namespace PCRCore.DataAlgorithm.Param
         /// <param name="desData"></param>
         /// <param name="boundPW"></param>
         /// <returns></returns>
-        private bool GetReulstDataInPluseWidthBound(CharacteristicValueParam srcData, ref CharacteristicValueParam desData, WaveformFiltrate boundPW)
+        private bool GetResultDataInPluseWidthBound(CharacteristicValueParam srcData, ref CharacteristicValueParam desData, WaveformFiltrate boundPW)
         {
             desData = new CharacteristicValueParam();
             List<double> pwData = srcData.GetPluseWidth();
@@ -365,7 +365,7 @@ namespace PCRCore.DataAlgorithm.Param
             GetValidTimeQuantum();
 
             //剔除无效时间数据
-            GetReulstDataInValidTime();
+            GetResultDataInValidTime();
 
             srcCharcData = desCharcData;
 
@@ -383,7 +383,7 @@ namespace PCRCore.DataAlgorithm.Param
             //得到脉宽界限值上下界
             if (GetPluseWidthEliminateBound(desCharcData.GetPluseWidth(), ref pwBound))
             {
-                if (GetReulstDataInPluseWidthBound(srcCharcData, ref desCharcData, pwBound))
+                if (GetResultDataInPluseWidthBound(srcCharcData, ref desCharcData, pwBound))
                 {
                     return desCharcData.GetPeakTimePlot();
                 }

@@ -153,14 +153,14 @@ namespace PCRCore.DataAlgorithm.Param
                 BWstdValue = cvMax;
             }
 
-            time_position_dete(scrData, BWmodeValue, BWstdValue,cvDL,cvUL);
+            GetResultDataInStdBound(scrData, BWmodeValue, BWstdValue,cvDL,cvUL);
 
             srcCharcData = desCharcData;
 
             return true;
         }
 
-        private bool time_position_dete(List<double> scrData, double modeValue, double stdValue,double down_std, double up_std)
+        private bool GetResultDataInStdBound(List<double> scrData, double modeValue, double stdValue,double down_std, double up_std)
         {
             //以众数值作为中间值，以偏差值为间距，设置上下界
             double upper_limit = modeValue + up_std * stdValue;
