@@ -11,7 +11,7 @@ using Xunit;
 namespace PCRCore.Tests
 {
     /// <summary>
-    /// 作业1到9：按仪器分析程序的调用顺序经AlgorithmInterface分析原始TXT
+    /// 按仪器分析程序的调用顺序经AlgorithmInterface分析原始TXT
     /// </summary>
     public class AlgorithmJobTests
     {
@@ -35,7 +35,7 @@ namespace PCRCore.Tests
         }
 
         /// <summary>
-        /// 按调用方式完成读取、按波宽找液滴和筛选（作业1、3、5）
+        /// 按调用方式完成读取、按波宽找液滴和筛选
         /// </summary>
         private static AlgorithmInterface Screened(InputDataObject input)
         {
@@ -49,7 +49,7 @@ namespace PCRCore.Tests
         #endregion
 
         [Fact]
-        public void Job01_ReadsTxtWithEachChannelsNoiseFloor()
+        public void ReadsTxtWithEachChannelsNoiseFloor()
         {
             // 50帧：噪声底为第400000到2399999个样本（从0数起）之和除以2000000，之前的样本不计
             double[] fam = new double[50 * RawTxt.FrameSamples];
@@ -71,7 +71,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job02And04_FindsDropletsByPulseWidthThenScreensThem()
+        public void FindsDropletsByPulseWidthThenScreensThem()
         {
             // 每帧一秒（fs = 8192），液滴连续分布4秒，第5秒只有一个孤立液滴
             double[] fam = new double[6 * RawTxt.FrameSamples];
@@ -103,7 +103,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job03_FindsDropletsByBandWidthAndSavesTheWellsCsv()
+        public void FindsDropletsByBandWidthAndSavesTheWellsCsv()
         {
             InputDataObject input = new InputDataObject();
             AlgorithmInterface algorithm = new AlgorithmInterface();
@@ -136,7 +136,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job05_ScreensDropletsByBandWidth()
+        public void ScreensDropletsByBandWidth()
         {
             AlgorithmInterface algorithm = Screened(new InputDataObject());
 
@@ -145,7 +145,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job06_MeasuresFamAndVicOfEachDroplet()
+        public void MeasuresFamAndVicOfEachDroplet()
         {
             AlgorithmInterface algorithm = Screened(new InputDataObject());
 
@@ -157,7 +157,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job07_RemovesTheSparseDroplet()
+        public void RemovesTheSparseDroplet()
         {
             InputDataObject input = new InputDataObject();
             AlgorithmInterface algorithm = Screened(input);
@@ -170,7 +170,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job08And09_SetsThresholdsAndCountsQuadrants()
+        public void SetsThresholdsAndCountsQuadrants()
         {
             InputDataObject input = new InputDataObject();
             AlgorithmInterface algorithm = Screened(input);

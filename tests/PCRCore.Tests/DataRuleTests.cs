@@ -9,7 +9,7 @@ using Xunit;
 namespace PCRCore.Tests
 {
     /// <summary>
-    /// 作业1到9所依据的规则：读取、串扰补偿、筛选、二次剔除、阈值和象限
+    /// 分析作业所依据的规则：读取、串扰补偿、筛选、二次剔除、阈值和象限
     /// </summary>
     public class DataRuleTests
     {

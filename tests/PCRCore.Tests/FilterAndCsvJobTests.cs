@@ -9,12 +9,12 @@ using Xunit;
 namespace PCRCore.Tests
 {
     /// <summary>
-    /// 作业15、16：特征值保存为CSV，原始序列的Blackman FIR滤波
+    /// 特征值保存为CSV，原始序列的Blackman FIR滤波
     /// </summary>
     public class FilterAndCsvJobTests
     {
         [Fact]
-        public void Job15_SavesCharacteristicValuesToCsv()
+        public void SavesCharacteristicValuesToCsv()
         {
             CharacteristicValueParam values = new CharacteristicValueParam();
             values.AddData(new CharaValuePS { pluseType = 0, peakTimePlot = 0.5, pluseWidth = 10 });
@@ -29,7 +29,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job16_FiltersARawSeriesWithUnitGain()
+        public void FiltersARawSeriesWithUnitGain()
         {
             List<ushort> raw = Enumerable.Range(0, 400).Select(i => (ushort)(i < 200 ? 1000 : (i * 37) % 500)).ToList();
             List<uint> rawUint = raw.Select(v => (uint)v).ToList();

@@ -7,7 +7,7 @@ using Xunit;
 namespace PCRCore.Tests
 {
     /// <summary>
-    /// 作业10到14：直方图、散点图与热力图、象限划分、区域选择、导入孔数据
+    /// 直方图、散点图与热力图、象限划分、区域选择、导入孔数据
     /// </summary>
     public class GraphicsTests
     {
@@ -32,7 +32,7 @@ namespace PCRCore.Tests
         #endregion
 
         [Fact]
-        public void Job10_BuildsSingleChannelHistograms()
+        public void BuildsSingleChannelHistograms()
         {
             List<double> values = new List<double> { 0.2, 1.2, 1.7, 3.0 };
             ChannelHistogram channel = new ChannelHistogram();
@@ -63,7 +63,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job11_LaysOutScatterDataAndComputesDensity()
+        public void LaysOutScatterDataAndComputesDensity()
         {
             HoleUnitOperate well = new HoleUnitOperate(3);
             well.SetchVec(0, new List<double> { 100, 105, 110 });
@@ -86,7 +86,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job12_DividesByTwoThresholds_AndMovesDropletsWithAThreshold()
+        public void DividesByTwoThresholds_AndMovesDropletsWithAThreshold()
         {
             HoleUnitOperate well = DividedWell();
 
@@ -104,7 +104,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job13_MovesDropletsInsideARectangleEllipseOrPolygon()
+        public void MovesDropletsInsideARectangleEllipseOrPolygon()
         {
             HoleUnitOperate well = DividedWell();
 
@@ -120,7 +120,7 @@ namespace PCRCore.Tests
         }
 
         [Fact]
-        public void Job14_LoadsASavedWell()
+        public void LoadsASavedWell()
         {
             HoleUnitOperate well = new HoleUnitOperate(0);
             List<double> x = new List<double> { 200, 900, 200 };
