@@ -83,8 +83,7 @@ namespace PCRCore.DataAlgorithm
                 LogOutPut.OutErrLogWithMessage(ex);
                 solveValue = 0;
             }
-            double retVal = Math.Floor(solveValue);
-            return retVal;
+            return Math.Floor(solveValue);
         }
     }
 }

@@ -166,9 +166,7 @@ namespace PCRCore.DataAlgorithm.Param
 
         public CharacteristicValueParam GetCharacteristicValueParam()
         {
-            CharacteristicValueParam cvp = new CharacteristicValueParam(pluseType, peakTimePlot, pluseWidth);
-
-            return cvp;
+            return new CharacteristicValueParam(pluseType, peakTimePlot, pluseWidth);
         }
 
         /// <summary>
