@@ -45,7 +45,6 @@ namespace PCRCore.DataAlgorithm
                     double F2 = 0;
                     int L1 = 0;
                     int L2 = 0;
-                    int L3 = 0;
                     for (int tmpIndex = 0; tmpIndex < N; tmpIndex++)
                     {
                         if (toSolveData[tmpIndex] > solveValue)
@@ -58,8 +57,6 @@ namespace PCRCore.DataAlgorithm
                             ++L2;
                             F2 += toSolveData[tmpIndex];
                         }
-                        else
-                            ++L3;
                     }
 
                     double F_1 = L1 == 0 ? 0.0 : F1 / L1;
