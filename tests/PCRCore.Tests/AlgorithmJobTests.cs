@@ -132,6 +132,11 @@ namespace PCRCore.Tests
                 Assert.True(byValues.GetCharacteristicValue2(decompose.famDataList, decompose.vicDataList, decompose.DataLength));
                 Assert.Equal(byInput.characteristicValueParam.GetBoundWidth04(), byValues.characteristicValueParam.GetBoundWidth04());
                 Assert.Equal(byInput.characteristicValueParam.GetBoundWidth08(), byValues.characteristicValueParam.GetBoundWidth08());
+
+                // 信号一开始就超过阈值（饱和）：仍找到其后的液滴
+                List<ushort> saturated = decompose.famDataList.Select((v, i) => i < 300 ? ushort.MaxValue : v).ToList();
+                Assert.True(byInput.GetCharacteristicValue2(saturated, decompose.vicDataList, decompose.DataLength));
+                Assert.Equal(34, byInput.characteristicValueParam.GetCharaValueDataCounts());
             }
         }
 

@@ -98,21 +98,32 @@ namespace PCRCore.Tests
                 List<double> kept = screen.GetPeakTimePlotDataAfterExcludeByPluseWidth();
 
                 Assert.DoesNotContain(kept, t => t > 5);
-                // 第0到2秒30个液滴，众数10：界限扩到±0.25时已有90%（27个）在内
+                // 第0到3秒40个液滴，众数10：界限扩到±0.25时已有90%（36个）在内，其中27个在第0到2秒
                 Assert.Equal(27, kept.Count(t => t < 3));
+                Assert.Equal(37, kept.Count);
                 Assert.Equal(10, screen.PwMode);
                 Assert.Equal(0.25, screen.ThePWUpIncrement, 6);
                 Assert.Equal(2, screen.TheDownEliminateNum);
                 Assert.Equal(1, screen.TheUpEliminateNum);
                 Assert.Equal(10, screen.desCharcDataPWAve, 9);
+                Assert.Equal(10, screen.PwAve, 9);
             }
 
-            // 从第2秒起按半秒统计：最后一个非空区间（5.5秒起）之前的液滴保留
+            // 从第2秒起按半秒统计：到最后一个非空区间（5.5到6秒）为止的液滴都保留
             List<double> later = times.Select(t => t + 2).ToList();
             using (StatisticsAndElimination screen = new StatisticsAndElimination(Characteristics(later, widths, null, null), 0.5, 2, 10))
             {
                 screen.GetDataScreeningIndexForContinuityOfTime();
-                Assert.Equal(later.Count(t => t < 5.5), screen.desCharcDataLenth);
+                Assert.Equal(40, screen.desCharcDataLenth);
+            }
+
+            // 只有类型、时刻和脉宽三项的特征值同样可筛选
+            CharacteristicValueParam threeItems = new CharacteristicValueParam(times.Select(t => 0).ToList(), times, widths);
+            threeItems.AddData(0, 3.95, 10);
+            using (StatisticsAndElimination screen = new StatisticsAndElimination(threeItems, 1, 0, 8))
+            {
+                screen.GetDataScreeningIndexForContinuityOfTime();
+                Assert.Equal(38, screen.GetPeakTimePlotDataAfterExcludeByPluseWidth().Count);
             }
 
             // 众数界限[11, 12]内没有脉宽（其他脉宽在界限之下和之上）
@@ -140,6 +151,12 @@ namespace PCRCore.Tests
                 Assert.Equal(new List<double> { 0, 1, 2, 3, 6, 7, 9, 10, 11, 12, 13 }, screen.GetPeakTimePlotDataAfterExcludeByBoundWidth());
                 Assert.Equal(3.6, screen.TheBw08Mode);
                 Assert.Equal(0.2132, screen.TheBw08Std, 4);
+            }
+
+            // 特征值的拷贝保留峰谱幅度和波宽
+            using (StatisticsAndElimination2 screen = new StatisticsAndElimination2(Characteristics(times, null, bw04, bw08).GetCharacteristicValueParam(), input))
+            {
+                Assert.Equal(11, screen.GetPeakTimePlotDataAfterExcludeByBoundWidth().Count);
             }
 
             // 标准差限制在Bw08CVMax之内

@@ -26,6 +26,11 @@ namespace PCRCore.Tests
 
             string[] rows = File.ReadAllLines(csv);
             Assert.Equal(new[] { "类型,峰值时刻,脉宽", "0,0.5,10", "1,1.5,12" }, rows);
+
+            // 写入出错时仍关闭文件，已写的行不丢失
+            CharacteristicValueParam uneven = new CharacteristicValueParam(new List<int> { 0, 1 }, new List<double> { 0.5 }, new List<double> { 10 });
+            Assert.False(uneven.SaveCharacteristicValueToCSV());
+            Assert.Equal(new[] { "类型,峰值时刻,脉宽", "0,0.5,10" }, File.ReadAllLines(csv));
         }
 
         [Fact]
@@ -43,7 +48,10 @@ namespace PCRCore.Tests
 
             Assert.Equal(1000, black[150], 1);
             Assert.Equal(whole, threaded);
-            Assert.Equal(black.Skip((int)FIR_Filter.FIR_N), whole.Skip((int)FIR_Filter.FIR_N));
+            // 序列开头也计入第一个样本
+            Assert.Equal(black, whole);
+            Assert.Equal(whole, filter.CalcFIR(raw, raw.Select(v => (ushort)0).ToList(), 0, raw.Count));
+            Assert.Equal(black[10], filter.CalcFIRForIndex(raw, 10));
         }
     }
 }

@@ -53,6 +53,8 @@ namespace PCRCore.Tests
             Assert.Equal(new[] { 1, 1.5, 2, 2.5, 3 }, bins.Select(h => h.startTimes));
             Assert.Equal(3.5, bins[4].endTimes);
             Assert.True(Histogram.GetHistogram(fromOne, 1, 1, 3));
+            // 释放一个实例不清除共用的直方图数据
+            new Histogram().Dispose();
             Assert.Equal(new[] { 2, 0, 1 }, Histogram.GetHistogramData().Select(h => h.intervalCounts));
 
             List<int> counts = new List<int>();

@@ -515,7 +515,7 @@ namespace PCRCore.DataAlgorithm
                     double filterResult = 0;
                     if (i < Lfilter)
                     {
-                        for (int index = 0; index < i; index++)//滤波器
+                        for (int index = 0; index <= i; index++)//滤波器
                         {
                             filterResult += filterParameters[index] * dataSerial[i - index];
                         }
@@ -555,7 +555,7 @@ namespace PCRCore.DataAlgorithm
                 double filterResult = 0;
                 if (i < Lfilter)
                 {
-                    for (int index = 0; index < i; index++)//滤波器
+                    for (int index = 0; index <= i; index++)//滤波器
                     {
                         filterResult += filterParameters[index] * dataSerial[i - index];
                     }
@@ -589,7 +589,7 @@ namespace PCRCore.DataAlgorithm
             double filterResult = 0;
             if (index < Lfilter)
             {
-                for (int fi = 0; fi < index; fi++)//滤波器
+                for (int fi = 0; fi <= index; fi++)//滤波器
                 {
                     filterResult += filterParameters[fi] * dataSerial[index - fi];
                 }
@@ -680,7 +680,7 @@ namespace PCRCore.DataAlgorithm
                     double filterResult = 0;
                     if (i < Lfilter)
                     {
-                        for (int index = 0; index < i; index++)//滤波器
+                        for (int index = 0; index <= i; index++)//滤波器
                         {
                             filterResult += filterParameters[index] * (dataSerial1[i - index] + dataSerial2[i - index]);
                         }

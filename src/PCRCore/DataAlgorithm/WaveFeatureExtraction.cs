@@ -115,6 +115,7 @@ namespace PCRCore.DataAlgorithm
         {
             if (dataLength <= 0)
                 return false;
+            ADDDataList = new List<double>();
             try
             {
                 using (FIR_Filter firFilter = new FIR_Filter())
@@ -457,7 +458,7 @@ namespace PCRCore.DataAlgorithm
                             {
                                 if (scrDataList[i] >= thr_min)
                                 {
-                                    if (scrDataList[i] >= scrDataList[i - 3] && scrDataList[i - 3] >= scrDataList[i - 6]
+                                    if (i >= 15 && scrDataList[i] >= scrDataList[i - 3] && scrDataList[i - 3] >= scrDataList[i - 6]
                                         && scrDataList[i - 6] >= scrDataList[i - 9] && scrDataList[i - 9] >= scrDataList[i - 12]
                                         && scrDataList[i - 12] >= scrDataList[i - 15])
                                     {

@@ -161,7 +161,6 @@ namespace PCRCore.GraphicsProcessing
                 {
                 }
 
-                histogramData = null;
                 disposedValue = true;
             }
         }

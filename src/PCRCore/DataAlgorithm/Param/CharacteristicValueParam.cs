@@ -95,6 +95,7 @@ namespace PCRCore.DataAlgorithm.Param
                 pt.ForEach(i => pluseType.Add(i));
                 ptp.ForEach(i => peakTimePlot.Add(i));
                 pw.ForEach(i => pluseWidth.Add(i));
+                pt.ForEach(i => { peakValue.Add(0); bandWidth04.Add(0); bandWidth08.Add(0); });
             }
             catch (Exception er)
             {
@@ -139,6 +140,9 @@ namespace PCRCore.DataAlgorithm.Param
             pluseType.Add(pt);
             peakTimePlot.Add(ptp);
             pluseWidth.Add(pw);
+            peakValue.Add(0);
+            bandWidth04.Add(0);
+            bandWidth08.Add(0);
         }
 
         public void AddData(CharaValuePS cvps)
@@ -166,7 +170,7 @@ namespace PCRCore.DataAlgorithm.Param
 
         public CharacteristicValueParam GetCharacteristicValueParam()
         {
-            return new CharacteristicValueParam(pluseType, peakTimePlot, pluseWidth);
+            return new CharacteristicValueParam(pluseType, peakTimePlot, peakValue, pluseWidth, bandWidth04, bandWidth08);
         }
 
         /// <summary>
@@ -245,7 +249,7 @@ namespace PCRCore.DataAlgorithm.Param
                 }
                 String strLine = "";
 
-                StreamWriter sw = new StreamWriter(fileName, false, Encoding.Default);
+                using StreamWriter sw = new StreamWriter(fileName, false, Encoding.Default);
                 strLine = "类型,峰值时刻,脉宽";
                 sw.WriteLine(strLine);
 

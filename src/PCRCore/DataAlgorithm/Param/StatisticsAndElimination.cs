@@ -224,7 +224,7 @@ namespace PCRCore.DataAlgorithm.Param
                 else if (start && histogramDataPT[i].intervalCounts != 0
                     && histogramDataPT[i + 1].intervalCounts == 0)
                 {
-                    waveformData.end = histogramDataPT[i].startTimes;
+                    waveformData.end = histogramDataPT[i].endTimes;
                     start = false;
                     waveformFiltrates.Add(waveformData);
                 }
@@ -345,6 +345,7 @@ namespace PCRCore.DataAlgorithm.Param
                     theUpEliminateNum += 1;
                 }
             }
+            pwAve = desData.pwAve;
 
             return true;
         }
